@@ -108,7 +108,7 @@ namespace JaltaDor.Models
                     OnConnectionComplete(new HostInformation()
                     {
                         HostName = hostName,
-                        Status = isSuccessful == true ? ConnectionStatus.Successful : ConnectionStatus.Failed,
+                        Status = isSuccessful == true ? ConnectionStatus.Connected : ConnectionStatus.Failed,
                         UserID = userName,
                         Password = password,
                         Port = port
@@ -168,7 +168,7 @@ namespace JaltaDor.Models
                     OnConnectionComplete(new HostInformation()
                     {
                         HostName = hostName,
-                        Status = isSuccessful == true ? ConnectionStatus.Successful : ConnectionStatus.Failed,
+                        Status = isSuccessful == true ? ConnectionStatus.Connected : ConnectionStatus.Failed,
                         UserID = string.Empty,
                         Password = string.Empty,
                         Port = 3306

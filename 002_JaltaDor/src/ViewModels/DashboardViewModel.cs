@@ -19,7 +19,6 @@ using Microsoft.Win32;
 using MySql.Data.MySqlClient;
 using TracerX;
 using System.Text.RegularExpressions;
-using JaltaDor.Interfaces.Notifications;
 using JaltaDor.Interfaces.Models;
 using JaltaDor.Interfaces.Views;
 using JaltaDor.Interfaces.ViewModels;

@@ -89,3 +89,48 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 }
+
+namespace Microsoft.Office.Interop.Excel
+{
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Excel's application; new Application() starts Excel through its CoClass.
+    /// </summary>
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), Guid("000208D5-0000-0000-C000-000000000046"), CoClass(typeof(ApplicationClass)), TypeIdentifier]
+    public interface Application
+    {
+        Microsoft.Office.Interop.Excel.Workbooks Workbooks
+        {
+            [DispId(572)]
+            get;
+        }
+        Microsoft.Office.Interop.Excel.Workbook ActiveWorkbook
+        {
+            [DispId(308)]
+            get;
+        }
+        [DispId(302)]
+        void Quit();
+    }
+
+    [ComImport, Guid("00024500-0000-0000-C000-000000000046")]
+    public class ApplicationClass
+    {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), Guid("000208DA-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface Workbook : _Workbook
+    {
+    }
+
+    [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIDispatch), Guid("000208D8-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface Worksheet
+    {
+        Microsoft.Office.Interop.Excel.Range Cells
+        {
+            [DispId(238)]
+            get;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using JaltaDor.Helper;
+using TracerX;
+
+namespace JaltaDor.Exceptions
+{
+    /// <summary>
+    /// Building one writes its message to the log, whether or not it is thrown.
+    /// </summary>
+    public class NotificationRoutineException : Exception
+    {
+        public NotificationRoutineException(string message, Exception innerException) : base(message, innerException)
+        {
+            var log = MelretroAppContainer.ResolveInstance(typeof(Logger)) as Logger;
+            if (log != null)
+            {
+                log.Error(message, innerException);
+            }
+        }
+    }
+}
