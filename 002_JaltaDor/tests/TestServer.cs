@@ -1,4 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using MelretroMySQLQueryExplore.Helper;
 using JaltaDor.Helper;
 using JaltaDor.Models;
 using MySql.Data.MySqlClient;
@@ -18,9 +22,13 @@ namespace JaltaDor.Tests
         public static string User { get { return Environment.GetEnvironmentVariable("MELRETRO_TEST_USER"); } }
         public static string Password { get { return Environment.GetEnvironmentVariable("MELRETRO_TEST_PASSWORD"); } }
 
+        /// <summary>
+        /// A container that starts from no saved HostInformation, pointed at the test server.
+        /// </summary>
         public static MelretroAppContainer NewContainer()
         {
             MelretroAppContainer.Context.Clear();
+            File.Delete(IOHelper.HostInformationPath);
             var container = new MelretroAppContainer();
             var hostInformation = (HostInformation)MelretroAppContainer.Context[typeof(HostInformation)];
             hostInformation.HostName = "127.0.0.1";
@@ -42,6 +50,16 @@ namespace JaltaDor.Tests
             var connection = new MySqlConnection(builder.ToString());
             connection.Open();
             return connection;
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed.TotalSeconds < 30, "timed out");
+                Thread.Sleep(50);
+            }
         }
 
         public static void Execute(MySqlConnection connection, string sql)

@@ -33,6 +33,7 @@ namespace JaltaDor.Helper
             { typeof(IMainWindowViewModel), () => new MainWindowViewModel() },
             { typeof(IMelretroMessageBoxViewModel), () => new MelretroMessageBoxViewModel() },
             { typeof(IBrowseServersViewModel), () => new BrowseServersViewModel() },
+            { typeof(IConnectToServerViewModel), () => new ConnectToServerViewModel() },
         };
 
         /// <summary>

@@ -62,6 +62,7 @@ namespace JaltaDor.Models
                 // Runs whether or not the lookup succeeded, so the timing also covers failed
                 // attempts.
                 _log.Info(string.Format("Time taken for retrieving computer names in AD is {0}Milliseconds", sw.ElapsedMilliseconds));
+                _populateServerNamesComplete();
             }
         }
     }

@@ -56,12 +56,6 @@ namespace JaltaDor.Models
                     OnConnecting();
                 }
                 string connectionASString = string.Format(@"\\{0}\root\cimv2", hostName);
-                ConnectionOptions conncectionOption = new ConnectionOptions()
-                {
-                    Authentication = System.Management.AuthenticationLevel.Default,
-                    EnablePrivileges = true,
-                    Impersonation = System.Management.ImpersonationLevel.Impersonate
-                };
                 MySqlConnectionStringBuilder sqlConnectionStrBuilder = new MySqlConnectionStringBuilder();
                 sqlConnectionStrBuilder.Server = hostName;
                 sqlConnectionStrBuilder.UserID = userName;
