@@ -7,7 +7,7 @@ namespace JaltaDor.Tests
     /// <summary>
     /// Views replaced by recorders of what the view models ask of them.
     /// </summary>
-    public class Recorder : IConnectToServer, IMelretroMessageBox, IMelretroTransactionConfirmationBox
+    public class Recorder : IConnectToServer, IMelretroMessageBox, IMelretroTransactionConfirmationBox, ILevelUpView, IResourcesView, IMoreFreeToolsView
     {
         public readonly List<string> Calls = new List<string>();
         public readonly List<string> Messages = new List<string>();
@@ -25,6 +25,13 @@ namespace JaltaDor.Tests
         public void HideWindow()
         {
             lock (Calls) Calls.Add("HideWindow");
+        }
+
+        public bool MakeVisible { get; set; }
+
+        public void ReloadPage()
+        {
+            lock (Calls) Calls.Add("ReloadPage");
         }
 
         public void CloseWindow()

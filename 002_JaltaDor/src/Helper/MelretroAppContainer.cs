@@ -34,6 +34,7 @@ namespace JaltaDor.Helper
             { typeof(IMelretroMessageBoxViewModel), () => new MelretroMessageBoxViewModel() },
             { typeof(IBrowseServersViewModel), () => new BrowseServersViewModel() },
             { typeof(IConnectToServerViewModel), () => new ConnectToServerViewModel() },
+            { typeof(INotificationRoutine), () => new NotificationRoutine() },
         };
 
         /// <summary>
