@@ -66,5 +66,13 @@ namespace JaltaDor.Tests
         {
             new MySqlCommand(sql, connection).ExecuteNonQuery();
         }
+
+        public static object Scalar(string sql)
+        {
+            using (var connection = Open())
+            {
+                return new MySqlCommand(sql, connection).ExecuteScalar();
+            }
+        }
     }
 }
