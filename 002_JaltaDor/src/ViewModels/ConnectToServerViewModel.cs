@@ -113,14 +113,7 @@ namespace JaltaDor.ViewModels
         {
             get
             {
-                return _cancelCommand ?? (_cancelCommand = new RelayCommand(x =>
-                {
-                    var connectToServerView = MelretroAppContainer.ResolveInstance(typeof(IConnectToServer)) as IConnectToServer;
-                    if (connectToServerView != null)
-                    {
-                        connectToServerView.HideWindow();
-                    }
-                }));
+                return _cancelCommand ?? (_cancelCommand = new RelayCommand(x => HideWindow()));
             }
         }
 
@@ -139,7 +132,7 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private void Connect(object obj)
         {
-            CancelCommand.Execute(null);
+            HideWindow();
             var hostInfo = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
             hostInfo.ConnectionParameters.Port = Port;
             hostInfo.ConnectionParameters.RememberMe = IsRemember;
@@ -152,12 +145,20 @@ namespace JaltaDor.ViewModels
             uint port = Port;
             new AsyncRelayCommand(x => connectToServerModel.Connect(userName, password, port, hostName), null, x =>
             {
-                var connectedServers = (MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation).ConnectedServers;
-                if (!connectedServers.Any(server => string.Equals(server, hostName, StringComparison.OrdinalIgnoreCase)))
+                if (!hostInfo.ConnectedServers.Any(server => string.Equals(server, hostName, StringComparison.OrdinalIgnoreCase)))
                 {
-                    connectedServers.Add(hostName);
+                    hostInfo.ConnectedServers.Add(hostName);
                 }
             }, ShowError).Execute(null);
+        }
+
+        private void HideWindow()
+        {
+            var connectToServerView = MelretroAppContainer.ResolveInstance(typeof(IConnectToServer)) as IConnectToServer;
+            if (connectToServerView != null)
+            {
+                connectToServerView.HideWindow();
+            }
         }
 
         private void ShowError(Exception exception)
