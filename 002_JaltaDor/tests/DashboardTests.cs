@@ -6,6 +6,10 @@ using JaltaDor.Helper;
 using JaltaDor.Interfaces.Models;
 using JaltaDor.Interfaces.ViewModels;
 using JaltaDor.Interfaces.Views;
+using JaltaDor.Models;
+using JaltaDor.ViewModels;
+using MelretroMySQLQueryExplore.Helper;
+using JaltaDor.Exceptions;
 using MySql.Data.MySqlClient;
 using Xunit;
 
@@ -102,6 +106,22 @@ namespace JaltaDor.Tests
         }
 
         [Fact]
+        public void QueryMonitorWorksOnAServerWithoutInnodbTrx()
+        {
+            var hostInformation = (HostInformation)MelretroAppContainer.Context[typeof(HostInformation)];
+            hostInformation.ConnectionParameters.Port = TestServer.PortWithoutInnodbTrx;
+            using (var other = TestServer.Open(port: TestServer.PortWithoutInnodbTrx))
+            {
+                var sleeping = RunElsewhere(other, "SELECT SLEEP(20)");
+                TestServer.WaitFor(() => _model.PopulateQueryMonitorGrid(AllDatabases, false).Any(r => r.SID == other.ServerThread && r.LockorBlock == ""));
+                Assert.Contains(_model.PopulateInitialQueryMonitorGrid(AllDatabases, false), r => r.SID == other.ServerThread);
+
+                _model.StopQueryProcess(other.ServerThread);
+                sleeping.Wait();
+            }
+        }
+
+        [Fact]
         public void RunQuerystringRollsBackByDefaultAndCommitsWhenAsked()
         {
             const string update = "UPDATE explorer_dashboard.items SET name = 'changed' WHERE id = 1";
@@ -115,6 +135,12 @@ namespace JaltaDor.Tests
             var statistics = _model.PullExecutionStatistics(update + ";");
             Assert.NotEmpty(statistics);
             Assert.All(statistics, stage => Assert.False(string.IsNullOrEmpty(stage.Status)));
+
+            // A failed query leaves no transaction open, and a failure outside the server reaches the caller.
+            Assert.Throws<MySqlException>(() => _model.RunQuerystring("UPDATE explorer_dashboard.items SET id = 2 WHERE id = 1"));
+            Assert.Equal(0L, Convert.ToInt64(TestServer.Scalar(
+                "SELECT COUNT(*) FROM information_schema.INNODB_TRX WHERE trx_mysql_thread_id = " + DashboardModel.Connection.ServerThread)));
+            Assert.Throws<ConnectToServerException>(() => _model.RunQuerystring(""));
         }
 
         [Fact]
@@ -156,7 +182,48 @@ namespace JaltaDor.Tests
                 _model.StopQueryProcess(stopped.ServerThread);
                 Assert.True(sleeping.Wait(TimeSpan.FromSeconds(10)));
                 Assert.Equal(1, Convert.ToInt32(new MySqlCommand("SELECT 1", stopped).ExecuteScalar()));
+
+                // A kill that the server refuses reaches the caller.
+                using (var connection = TestServer.Open())
+                {
+                    TestServer.Execute(connection, "DROP USER IF EXISTS explorer_limited");
+                    TestServer.Execute(connection, "CREATE USER explorer_limited IDENTIFIED BY 'limited'");
+                }
+                var hostInformation = (HostInformation)MelretroAppContainer.Context[typeof(HostInformation)];
+                hostInformation.ConnectionParameters.UserName = "explorer_limited";
+                hostInformation.ConnectionParameters.Password = "limited".ConvertToSecureString();
+                Assert.ThrowsAny<Exception>(() => _model.KillProcess(stopped.ServerThread.ToString()));
+                Assert.Equal(1, Convert.ToInt32(new MySqlCommand("SELECT 1", stopped).ExecuteScalar()));
             }
+
+            // Confirming a kill with no session chosen lets the sampling go on.
+            MelretroAppContainer.Context[typeof(IMelretroConfirmationBox)] = new Recorder();
+            var dashboard = (DashBoardViewModel)MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel));
+            dashboard.KillQueryConfirmationCommand.Execute(null);
+            Assert.False(dashboard.IsKillProcessOn);
+        }
+
+        [Fact]
+        public void RefreshKeepsTheChosenDatabase()
+        {
+            MelretroAppContainer.Context[typeof(IDashboardView)] = new Recorder();
+            // The monitor grid's views are WPF's, which Mono lacks: with no SynchronizationContext
+            // the work posted to them fails on the worker threads, which leave it.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            var dashboard = (IDashboardViewModel)MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel));
+            dashboard.DatabaseSelectedItem = "explorer_dashboard";
+            var chosen = new System.Collections.Generic.List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)dashboard).PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "DatabaseSelectedItem")
+                    lock (chosen) chosen.Add(dashboard.DatabaseSelectedItem);
+            };
+
+            dashboard.RefreshCommand.Execute(null);
+
+            TestServer.WaitFor(() => { lock (chosen) return chosen.Count > 0; });
+            Assert.Contains("explorer_dashboard", dashboard.Databases);
+            Assert.Equal("explorer_dashboard", dashboard.DatabaseSelectedItem);
         }
 
         [Fact]
@@ -166,6 +233,7 @@ namespace JaltaDor.Tests
             MelretroAppContainer.Context[typeof(IMelretroMessageBox)] = messages;
             var dashboard = (IDashboardViewModel)MelretroAppContainer.ResolveInstance(typeof(IDashboardViewModel));
 
+            dashboard.RunQueryCommand.Execute(null);
             dashboard.QueryString = "CREATE TABLE explorer_dashboard.refused (id INT)";
             dashboard.RunQueryCommand.Execute(null);
             dashboard.QueryString = "";
@@ -173,10 +241,11 @@ namespace JaltaDor.Tests
             dashboard.QueryString = "select 1; select 2";
             dashboard.RunQueryCommand.Execute(null);
 
-            TestServer.WaitFor(() => messages.Messages.Count == 3);
-            Assert.StartsWith("Error: MySQL does not allow for Execution Statistics and Explain Plan", messages.Messages[0]);
-            Assert.Equal("Error: Please enter a valid query.", messages.Messages[1]);
-            Assert.Equal("Error: Can not execute more than one Query at a time.", messages.Messages[2]);
+            TestServer.WaitFor(() => messages.Messages.Count == 4);
+            Assert.Equal("Error: Please enter a valid query.", messages.Messages[0]);
+            Assert.StartsWith("Error: MySQL does not allow for Execution Statistics and Explain Plan", messages.Messages[1]);
+            Assert.Equal("Error: Please enter a valid query.", messages.Messages[2]);
+            Assert.Equal("Error: Can not execute more than one Query at a time.", messages.Messages[3]);
             Assert.Equal(0L, Convert.ToInt64(TestServer.Scalar(
                 "SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_NAME = 'refused'")));
         }

@@ -7,7 +7,7 @@ namespace JaltaDor.Tests
     /// <summary>
     /// Views replaced by recorders of what the view models ask of them.
     /// </summary>
-    public class Recorder : IConnectToServer, IMelretroMessageBox, IMelretroTransactionConfirmationBox, ILevelUpView, IResourcesView, IMoreFreeToolsView
+    public class Recorder : IConnectToServer, IMelretroMessageBox, IMelretroTransactionConfirmationBox, ILevelUpView, IResourcesView, IMoreFreeToolsView, IMelretroConfirmationBox, IDashboardView
     {
         public readonly List<string> Calls = new List<string>();
         public readonly List<string> Messages = new List<string>();
@@ -32,6 +32,11 @@ namespace JaltaDor.Tests
         public void ReloadPage()
         {
             lock (Calls) Calls.Add("ReloadPage");
+        }
+
+        public void ResetAll()
+        {
+            lock (Calls) Calls.Add("ResetAll");
         }
 
         public void CloseWindow()

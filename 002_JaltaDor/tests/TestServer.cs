@@ -19,6 +19,7 @@ namespace JaltaDor.Tests
     public static class TestServer
     {
         public static uint Port { get { return uint.Parse(Environment.GetEnvironmentVariable("MELRETRO_TEST_PORT")); } }
+        public static uint PortWithoutInnodbTrx { get { return uint.Parse(Environment.GetEnvironmentVariable("MELRETRO_TEST_PORT_WITHOUT_INNODB_TRX")); } }
         public static string User { get { return Environment.GetEnvironmentVariable("MELRETRO_TEST_USER"); } }
         public static string Password { get { return Environment.GetEnvironmentVariable("MELRETRO_TEST_PASSWORD"); } }
 
@@ -40,9 +41,9 @@ namespace JaltaDor.Tests
             return container;
         }
 
-        public static MySqlConnection Open(string database = null)
+        public static MySqlConnection Open(string database = null, uint? port = null)
         {
-            var builder = new MySqlConnectionStringBuilder { Server = "127.0.0.1", Port = Port, UserID = User, Password = Password };
+            var builder = new MySqlConnectionStringBuilder { Server = "127.0.0.1", Port = port ?? Port, UserID = User, Password = Password };
             if (database != null)
             {
                 builder.Database = database;

@@ -144,6 +144,7 @@ namespace JaltaDor.Models
                     _dblist.Add(_database[0].ToString());
                 }
             }
+            conn.Close();
             return _dblist;
         }
 
@@ -212,7 +213,7 @@ namespace JaltaDor.Models
                     {
                         // Index 12 exists only in the joined query, so it is read only when
                         // INNODB_TRX was found. With the plain query, isLocked stays "".
-                        if (val.ToString() != "")
+                        if (val != null && val.ToString() != "")
                             isLocked = v[12].ToString();
 
                         // The monitor's own statement is hidden by matching its text, along with
@@ -359,6 +360,7 @@ namespace JaltaDor.Models
             }
             catch (MySqlException mex)
             {
+                RollbackAfterFailure();
                 // Timeout errors are recognised only by a message that starts with "time". Other
                 // server errors are rethrown unchanged.
                 if (mex.Message.ToLower().StartsWith("time"))
@@ -368,10 +370,29 @@ namespace JaltaDor.Models
             }
             catch (TimeoutException)
             {
+                RollbackAfterFailure();
                 throw new ConnectToServerException("Query execution is Timed out");
             }
             catch (Exception ex1)
-            { }
+            {
+                RollbackAfterFailure();
+                throw new ConnectToServerException(ex1.Message, ex1);
+            }
+        }
+
+        /// <summary>
+        /// Ends the transaction that RunQuerystring started when its query fails. A connection that
+        /// is already gone has no transaction left to end.
+        /// </summary>
+        private void RollbackAfterFailure()
+        {
+            try
+            {
+                new MySqlCommand("Rollback", Connection).ExecuteNonQuery();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public ObservableCollection<ExplainPlanModel> PullExplainPlan(string Query)
@@ -567,26 +588,20 @@ namespace JaltaDor.Models
                 //Added to clear query threads
                 conn.Close();
 
-                // The shared Connection is replaced with a new open one after the kill, so later
-                // calls to Connection get a working session.
+                // The shared Connection is closed and replaced with a new open one after the kill,
+                // so later calls to Connection get a working session.
+                if (_connection != null) _connection.Close();
                 Connection = new MySqlConnection(connectionString);
-                Connection.Open();
+                _connection.Open();
             }
             catch (MySqlException ex)
             {
-                // Only errors whose message contains "unknown" are rethrown. All others end here
-                // without reaching the caller.
-                if (ex.Message.ToLower().Contains("unknown"))
-                {
-                    throw ex;
-                }
+                // Every failure, such as an unknown thread or a missing right, reaches the caller.
+                throw ex;
             }
             catch (Exception ex)
             {
-                if (ex.Message.ToLower().Contains("unknown"))
-                {
-                    throw ex;
-                }
+                throw ex;
             }
         }
 
@@ -678,8 +693,7 @@ namespace JaltaDor.Models
                     string query = "SELECT id, user, host, db, command, TIME, state,info FROM information_schema.PROCESSLIST" + wherecon + " ORDER BY time DESC" + limitcond;
 
                     string tablename = "SELECT table_name FROM  information_schema.TABLES WHERE table_name = 'INNODB_TRX'";
-                    // From here on the shared Connection is used, not the local conn opened above.
-                    MySqlCommand checktable = new MySqlCommand(tablename, Connection);
+                    MySqlCommand checktable = new MySqlCommand(tablename, conn);
                 object val = checktable.ExecuteScalar();
                 if (val != null && val.ToString()!="")
                 {
@@ -692,7 +706,7 @@ namespace JaltaDor.Models
                     }
                     
                 string isLocked = "";
-                MySqlCommand command = new MySqlCommand(query, Connection);
+                MySqlCommand command = new MySqlCommand(query, conn);
                 MySqlDataAdapter da = new MySqlDataAdapter(command);
 
                 DataSet dataset = new DataSet();
@@ -703,7 +717,7 @@ namespace JaltaDor.Models
                 foreach (var v in _querymonitorlist)
                 {
                     // Column 12 is present only in the InnoDB join query.
-                    if (val.ToString() != "")
+                    if (val != null && val.ToString() != "")
                         isLocked = v[12].ToString();
 
                     if (v[7].ToString().ToLower() != query.ToLower() && v[4].ToString().ToLower() != "sleep" && v[4].ToString().ToLower() != "killed")
@@ -734,6 +748,7 @@ namespace JaltaDor.Models
                 string query = "SELECT @@version;";
                 MySqlCommand command = new MySqlCommand(query, conn);
                 object val = command.ExecuteScalar();
+                conn.Close();
                 // val is compared by reference to string.Empty. Any non-null value returned by the
                 // scalar is used.
                 if (val != null && val != string.Empty)

@@ -78,7 +78,7 @@ namespace JaltaDor.ViewModels
         private bool _isExplainPlanAvaialable = false;
         private string _databaseselecteditem;
         private ObservableCollection<string> _databaseitem;
-        private string _querystring;
+        private string _querystring = string.Empty;
         private string _querystatement;
         private string LocalDatabaseSelectedItem = "";
         private ObservableCollection<QueryMonitorModel> _querymonitorcollection;
@@ -271,6 +271,10 @@ namespace JaltaDor.ViewModels
                     // QueryMonitorSelectedItem again on the worker thread, so the selection must
                     // not change in between.
                     new AsyncRelayCommand(KillProcess,null,OnKillProcessCompleted,OnAnyMYSQLError).Execute(Convert.ToString(QueryMonitorSelectedItem.SID));
+                }
+                else
+                {
+                    IsKillProcessOn = false;
                 }
             }
         }
@@ -507,7 +511,7 @@ namespace JaltaDor.ViewModels
             }
             IsProgressActive = false;
             ISQueryStop = true;
-            IsExecutionStatisticsExportEnable = true;
+            IsExecutionStatisticsExportEnable = ExecutionStatisticList.Count() > 0;
         }
         /// <summary>
         /// Runs on a background thread through AsyncRelayCommand. Any exception it throws is routed
@@ -673,10 +677,9 @@ namespace JaltaDor.ViewModels
                 }
                 executionStatisticsStopWatch.Stop();
                 TimeSpan ts = executionStatisticsStopWatch.Elapsed;
-                // Only the milliseconds component of the elapsed time is used. An elapsed time of
-                // 2.350 s yields 350 ms and shows "0.35 sec". The stopwatch is stopped on the
-                // first round, so later rounds reuse that same value.
-                var timeinsec = TimeSpan.FromMilliseconds(ts.Milliseconds);
+                // The whole elapsed time is shown: 2.350 s shows "2.35 sec". The stopwatch is
+                // stopped on the first round, so later rounds reuse that same value.
+                var timeinsec = TimeSpan.FromMilliseconds(ts.TotalMilliseconds);
                 var elapsedsec = timeinsec.TotalSeconds;
                 // Example text: "12 rows in set (0.35 sec)".
                 TotalSecs = string.Format("{0} {1}{2}{3} {4}", executionStatisticsCollection.Count(), "rows in set ",
@@ -1380,8 +1383,11 @@ namespace JaltaDor.ViewModels
                     QueryMonitorSelectedItem = QueryMonitorCollection.LastOrDefault();
                 }
             }
-            CVQueryMonitorlist = CollectionViewSource.GetDefaultView(QueryMonitorCollection);
-            CVQueryMonitorlist.Filter = CVQueryMonitorlistFilter;
+            ViewContext.Post(y =>
+            {
+                CVQueryMonitorlist = CollectionViewSource.GetDefaultView(QueryMonitorCollection);
+                CVQueryMonitorlist.Filter = CVQueryMonitorlistFilter;
+            }, null);
             if (ViewDetailVisibility && !IsKillProcessOn)
             {
                 StoryboardHeightFrom = 35;
@@ -1993,9 +1999,9 @@ namespace JaltaDor.ViewModels
             try
             {
                 Databases = this._dashboardModel.PopulateDatabases();
-                DatabaseSelectedItem = Databases.FirstOrDefault();
+                DatabaseSelectedItem = Databases.Contains(DatabaseSelectedItem) ? DatabaseSelectedItem : Databases.FirstOrDefault();
                 ServerInformation server = new ServerInformation()
-                { ServerName = HostInfo.HostName, IPAddress = (HostInfo.IPAddress == null) && (HostInfo.HostName == "localhost" )? "127.0.0.1" : HostInfo.IPAddress, Port = "3306" };
+                { ServerName = HostInfo.HostName, IPAddress = (HostInfo.IPAddress == null) && (HostInfo.HostName == "localhost" )? "127.0.0.1" : HostInfo.IPAddress, Port = HostInfo.Port == 0 ? "3306" : HostInfo.Port.ToString() };
                 _dashboardModel.SaveServerInfo(server);
             }
             catch (UnauthorizedAccessException uex)
