@@ -189,11 +189,11 @@ System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
                     ((JaltaDor.Interfaces.ViewModels.IDashboardViewModel)(this.DataContext)).StoryboardHeightTo = this.height - 200;
                 }
             }
-            this.querydatagrid.MaxHeight = this.height - 205;
+            this.querydatagrid.MaxHeight = Math.Max(0, this.height - 205);
             
-            this.txtQuerystatement.Height = this.height - 344;
-            this.explainplandatagrid.Height = this.height - 294;
-            this.statisticquerydatagrid.Height = this.height - 364;
+            this.txtQuerystatement.Height = Math.Max(0, this.height - 344);
+            this.explainplandatagrid.Height = Math.Max(0, this.height - 294);
+            this.statisticquerydatagrid.Height = Math.Max(0, this.height - 364);
         }
 
         private void Grid_GotFocus(object sender, System.Windows.RoutedEventArgs e)

@@ -225,7 +225,7 @@ namespace JaltaDor {
             this.btnResources.Style = styleWithOutImage;
             this.btnMoreFreeTools.Style = styleWithOutImage;
 
-            this._dashboardView.MakeVisible = true;
+            this._dashboardView.MakeVisible = false;
             this._levelUpView.MakeVisible = false;
             this._resourcesView.MakeVisible = false;
             this._moreFreeToolsView.MakeVisible = false;

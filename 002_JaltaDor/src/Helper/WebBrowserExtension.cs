@@ -61,9 +61,10 @@ namespace JaltaDor.Helper
             {
                 LoadStaticHtmlPage(webBrowser);
             }
-            // Runs on every completed load, including the offline page.
+            // Runs on every completed load that has a document, including the offline page.
             var script = @"document.documentElement.style.overflow ='hidden'";
-            webBrowser.InvokeScript("execScript", new object[] { script, "JavaScript" });
+            if (webBrowser.Document != null)
+                webBrowser.InvokeScript("execScript", new object[] { script, "JavaScript" });
         }
         /// <summary>
         /// Only URLs containing the current _url stay in the embedded browser; other http, https

@@ -62,13 +62,18 @@ namespace JaltaDor.ViewModels
 
                 APP = new Application();
 
-                // Sheet index 1 is the first worksheet; Excel sheet indexes are 1-based.
-                Open(dialog.FileName, 1);
-                CreateHeader();
-                InsertData();
-
-                Close();
-                Mouse.OverrideCursor = Cursors.Arrow;
+                try
+                {
+                    // Sheet index 1 is the first worksheet; Excel sheet indexes are 1-based.
+                    Open(dialog.FileName, 1);
+                    CreateHeader();
+                    InsertData();
+                }
+                finally
+                {
+                    Close();
+                    Mouse.OverrideCursor = Cursors.Arrow;
+                }
             }
         }
         /// <summary>
