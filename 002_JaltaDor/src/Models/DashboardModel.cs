@@ -594,13 +594,9 @@ namespace JaltaDor.Models
                 Connection = new MySqlConnection(connectionString);
                 _connection.Open();
             }
-            catch (MySqlException ex)
-            {
-                // Every failure, such as an unknown thread or a missing right, reaches the caller.
-                throw ex;
-            }
             catch (Exception ex)
             {
+                // Every failure, such as an unknown thread or a missing right, reaches the caller.
                 throw ex;
             }
         }
