@@ -92,16 +92,16 @@ namespace JaltaDor.Models
         //connection string for sever
         private static string ConnectionString()
         {
-            var _hotInfo = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
-            hostInformation = _hotInfo;
+            var hostInfo = MelretroAppContainer.ResolveInstance(typeof(HostInformation)) as HostInformation;
+            hostInformation = hostInfo;
             var csb = new MySqlConnectionStringBuilder();
-            csb.Server = _hotInfo.ConnectionParameters.ServerName;
-            csb.UserID = _hotInfo.ConnectionParameters.UserName;
-            csb.Password = (_hotInfo.ConnectionParameters.Password).ConvertToUnsecureString();
+            csb.Server = hostInfo.ConnectionParameters.ServerName;
+            csb.UserID = hostInfo.ConnectionParameters.UserName;
+            csb.Password = hostInfo.ConnectionParameters.Password.ConvertToUnsecureString();
             // A port of 0 leaves the builder's default port.
-            if (_hotInfo.ConnectionParameters.Port != 0)
+            if (hostInfo.ConnectionParameters.Port != 0)
             {
-                csb.Port = _hotInfo.ConnectionParameters.Port;
+                csb.Port = hostInfo.ConnectionParameters.Port;
             }
             // The placeholder text from PopulateDatabases must stay identical here and in the grid
             // queries, or it would be sent as a database name.
@@ -119,19 +119,15 @@ namespace JaltaDor.Models
             string connectionString = ConnectionString();
             ObservableCollection<string> _dblist = new ObservableCollection<string>();
             // System schemas are left out of the list. The placeholder is always the first entry.
-            List<string> _temdblist = new List<string>() { "information_schema", "mysql", "performance_schema" };
+            List<string> systemDatabases = new List<string>() { "information_schema", "mysql", "performance_schema" };
             _dblist.Add("Select Database (blank for all)");
 
-            MySqlCommand cmd = new MySqlCommand();
             MySqlConnection conn = new MySqlConnection(connectionString);
             conn.Open();
 
-            cmd.Connection = conn;
-            cmd.CommandText = "show databases";
-
             string sql = "show databases";
-            MySqlCommand cmd2 = new MySqlCommand(sql, conn);
-            MySqlDataAdapter da = new MySqlDataAdapter(cmd2);
+            MySqlCommand cmd = new MySqlCommand(sql, conn);
+            MySqlDataAdapter da = new MySqlDataAdapter(cmd);
             DataSet dataset = new DataSet();
 
             da.Fill(dataset, "Databases");
@@ -139,7 +135,7 @@ namespace JaltaDor.Models
             var _databases = from database in dataset.Tables[0].AsEnumerable() select database;
             foreach (var _database in _databases)
             {
-                if (!_temdblist.Contains(_database[0].ToString()))
+                if (!systemDatabases.Contains(_database[0].ToString()))
                 {
                     _dblist.Add(_database[0].ToString());
                 }
@@ -286,7 +282,6 @@ namespace JaltaDor.Models
 
         public void ExportExplainPlanToJSON(string filename, string QueryString)
         {
-            string retvalue = string.Empty;
             string connectionString = ConnectionString();
             MySqlConnection conn = new MySqlConnection(connectionString);
             conn.Open();
@@ -298,9 +293,9 @@ namespace JaltaDor.Models
             {
                 // Every field is written to the same file with WriteAllText, so the file ends up
                 // holding the last value read.
-                for (int var = 0; var < reader.FieldCount; var++)
+                for (int i = 0; i < reader.FieldCount; i++)
                 {
-                    string str = (reader.GetValue(var)).ToString();
+                    string str = reader.GetValue(i).ToString();
                     System.IO.File.WriteAllText(filename, str);
                 }
             }
@@ -349,9 +344,9 @@ namespace JaltaDor.Models
                 command.ExecuteNonQuery();
                 SetProfiler(Connection, "1");
                 MySqlCommand command1 = new MySqlCommand(QueryString, Connection);
-                // The timeout is in seconds (61 by default) and comes from the static timedout
-                // field, so changing that field affects every later run.
-                command1.CommandTimeout = timedout;
+                // The timeout is in seconds (61 by default) and comes from the static
+                // CommandTimeout field, so changing that field affects every later run.
+                command1.CommandTimeout = CommandTimeout;
                 command1.ExecuteNonQuery();
                 // transactionType is run as a SQL statement as given, so it must be a complete
                 // statement such as "Rollback" or "Commit".
@@ -538,9 +533,9 @@ namespace JaltaDor.Models
                 if (querynumber != 0)
                 {
                     MySqlCommand statscommand = new MySqlCommand(_query, Connection);
-                    MySqlDataAdapter statsdapter = new MySqlDataAdapter(statscommand);
+                    MySqlDataAdapter statsadapter = new MySqlDataAdapter(statscommand);
                     DataSet statsdataset = new DataSet();
-                    statsdapter.Fill(statsdataset, "Statistics");
+                    statsadapter.Fill(statsdataset, "Statistics");
 
                     var _statisticscollection = from statisticsRow in statsdataset.Tables[0].AsEnumerable() select statisticsRow;
 
@@ -763,7 +758,7 @@ namespace JaltaDor.Models
         /// Seconds used as CommandTimeout by RunQuerystring. The field is static, so it is shared
         /// by all instances.
         /// </summary>
-        public static int timedout = 61;
+        public static int CommandTimeout = 61;
         #endregion Public Methods
     }
 }

@@ -100,7 +100,7 @@ namespace JaltaDor.ViewModels
         private bool _isprogressactive = false;
         private bool _iskillqueryenable;
         private bool _isExecutionStatisticsAvailable = false;
-        private QueryMonitorModel SetQueryMonitorSelectedItem = null;
+        private QueryMonitorModel previousQueryMonitorSelectedItem = null;
         private System.Timers.Timer refreshTimer = null;
         #endregion
 
@@ -219,10 +219,10 @@ namespace JaltaDor.ViewModels
 
         private void KillQueryConfirmation(object obj)
         {
-            IMelretroConfirmationBox ConfimationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
-            if (ConfimationBox != null)
+            IMelretroConfirmationBox confirmationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
+            if (confirmationBox != null)
             {
-                ConfimationBox.ShowWindow();
+                confirmationBox.ShowWindow();
             }
         }
 
@@ -244,10 +244,10 @@ namespace JaltaDor.ViewModels
 
         private void CloseConfirmation(object obj)
         {
-            IMelretroConfirmationBox ConfimationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
-            if (ConfimationBox != null)
+            IMelretroConfirmationBox confirmationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
+            if (confirmationBox != null)
             {
-                ConfimationBox.HideWindow();
+                confirmationBox.HideWindow();
             }
         }
 
@@ -260,10 +260,10 @@ namespace JaltaDor.ViewModels
             if (!IsUpdateGoingOn)
             {
                 IsKillProcessOn = true;
-                IMelretroConfirmationBox ConfimationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
-                if (ConfimationBox != null)
+                IMelretroConfirmationBox confirmationBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroConfirmationBox)) as IMelretroConfirmationBox;
+                if (confirmationBox != null)
                 {
-                    ConfimationBox.HideWindow();
+                    confirmationBox.HideWindow();
                 }
                 if (QueryMonitorSelectedItem != null)
                 {
@@ -345,9 +345,9 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private void StopQueryProcess(object obj)
         {
-            if (Convert.ToInt32(QueryMonitorSelectedItem.SID) != 0)
+            if (QueryMonitorSelectedItem.SID != 0)
             {
-                int SID = Convert.ToInt32(this.QueryMonitorSelectedItem.SID);
+                int SID = this.QueryMonitorSelectedItem.SID;
                 _dashboardModel.StopQueryProcess(SID);
             }
         }
@@ -375,7 +375,7 @@ namespace JaltaDor.ViewModels
             // A fresh stopwatch per run, so the timeout measured in OnRunQueryExecution starts
             // from zero for each query.
             timeoutwatch = new Stopwatch();
-            SetQueryMonitorSelectedItem = null;
+            previousQueryMonitorSelectedItem = null;
             // To stop DDL queries
             //Call – It executes a stored procedure.
             //Create – It creates a new Database, table, view, index, procedure, function or another object in the database.
@@ -428,7 +428,7 @@ namespace JaltaDor.ViewModels
             }
             // The timeout case is recognised by exact message text. Changing that message where it
             // is raised will bypass this branch.
-            if (obj.Message.ToString() == "Query execution is Timed out" ||
+            if (obj.Message == "Query execution is Timed out" ||
                 obj.GetType().ToString() == "MySql.Data.MySqlClient.MySqlException")
             {
                 // && binds tighter than ||, so the selected-row and lock conditions apply only to
@@ -525,13 +525,13 @@ namespace JaltaDor.ViewModels
                 // Only the text after the first semicolon is checked. "select 1;" is accepted
                 // because the second piece is empty once spaces, tabs and newlines are stripped.
                 // "select 1; select 2" is rejected.
-                string[] Query = QueryString.Split(';');
-                string val = Query.ElementAtOrDefault(1);
-                if (!string.IsNullOrEmpty(val))
+                string[] statements = QueryString.Split(';');
+                string secondStatement = statements.ElementAtOrDefault(1);
+                if (!string.IsNullOrEmpty(secondStatement))
                 {
-                    val = Regex.Replace(val, @" |\t|\n|\r", "");
+                    secondStatement = Regex.Replace(secondStatement, @" |\t|\n|\r", "");
                 }
-                if (!string.IsNullOrEmpty(val))
+                if (!string.IsNullOrEmpty(secondStatement))
                 {
                     throw new ConnectToServerException("Can not execute more than one Query at a time.");
                 }
@@ -713,25 +713,25 @@ namespace JaltaDor.ViewModels
                  "Melretro\\MySQLQueryExplorer\\Export", SqlFileName + ".sql");
             string defaultFilePath = Path.GetDirectoryName(defaultFileName);
 
-            Microsoft.Win32.OpenFileDialog savefiledialog = new Microsoft.Win32.OpenFileDialog();
-            savefiledialog.FileName = SqlFileName;
-            savefiledialog.Title = "Open Query Files";
-            savefiledialog.DefaultExt = "sql";
-            savefiledialog.Filter = "Sql files (*.Sql)|*.Sql";
-            savefiledialog.FilterIndex = 2;
-            savefiledialog.RestoreDirectory = true;
+            Microsoft.Win32.OpenFileDialog openfiledialog = new Microsoft.Win32.OpenFileDialog();
+            openfiledialog.FileName = SqlFileName;
+            openfiledialog.Title = "Open Query Files";
+            openfiledialog.DefaultExt = "sql";
+            openfiledialog.Filter = "Sql files (*.Sql)|*.Sql";
+            openfiledialog.FilterIndex = 2;
+            openfiledialog.RestoreDirectory = true;
             // The export folder is created on first use. InitialDirectory is only set when the
             // folder was just created. After that, RestoreDirectory and the dialog's own memory
             // choose the start folder.
             if (!Directory.Exists(defaultFilePath))
             {
                 System.IO.Directory.CreateDirectory(defaultFilePath);
-                savefiledialog.InitialDirectory = defaultFilePath;
+                openfiledialog.InitialDirectory = defaultFilePath;
             }
-            if (savefiledialog.ShowDialog() == true)
+            if (openfiledialog.ShowDialog() == true)
             {
                 IsSleepmode = false;
-                QueryString = File.ReadAllText(savefiledialog.FileName);
+                QueryString = File.ReadAllText(openfiledialog.FileName);
                 IsKillQueryEnable = false;
                 this.QueryMonitorSelectedItem = new QueryMonitorModel();
                 CVQueryMonitorlist.Filter = CVQueryMonitorlistFilter;
@@ -962,12 +962,12 @@ namespace JaltaDor.ViewModels
             }
             ViewDetailVisibility = true;
             ReturntoQueryMonitorViewVisibility = false;
-            SetQueryMonitorSelectedItem = QueryMonitorSelectedItem;
+            previousQueryMonitorSelectedItem = QueryMonitorSelectedItem;
             PopulateQueryMonitorGrid(null);
             // If no real row is selected, the last row of the refreshed collection becomes the
             // selection. The collection can still be the one from before the posted refresh
             // applies.
-            if (QueryMonitorSelectedItem == null || Convert.ToInt32(QueryMonitorSelectedItem.SID) == 0)
+            if (QueryMonitorSelectedItem == null || QueryMonitorSelectedItem.SID == 0)
             {
                 QueryMonitorSelectedItem = QueryMonitorCollection.LastOrDefault();
             }
@@ -1107,7 +1107,7 @@ namespace JaltaDor.ViewModels
                 // database and repopulates the grid.
                 if (DatabaseSelectedItem == "Select Database (blank for all)" && !string.IsNullOrEmpty(QueryMonitorSelectedItem.Database))
                 {
-                    this.SetQueryMonitorSelectedItem = QueryMonitorSelectedItem;
+                    this.previousQueryMonitorSelectedItem = QueryMonitorSelectedItem;
                     DatabaseSelectedItem = this.QueryMonitorSelectedItem.Database;
                 }
                 if (QueryMonitorSelectedItem == null)
@@ -1324,8 +1324,8 @@ namespace JaltaDor.ViewModels
         /// <summary>
         /// Setting the database switches the open connection with ChangeDatabase, except for null,
         /// empty or the all-databases placeholder. The first non-null assignment after a reset runs
-        /// the initial grid load. Every later one runs the regular refresh, and istimedout marks
-        /// which is which.
+        /// the initial grid load. Every later one runs the regular refresh, and isInitialGridLoaded
+        /// marks which is which.
         /// </summary>
         public string DatabaseSelectedItem
         {
@@ -1343,7 +1343,7 @@ namespace JaltaDor.ViewModels
 
                 if (_databaseselecteditem != null)
                 {
-                    if (istimedout)
+                    if (isInitialGridLoaded)
                     {
                         new AsyncRelayCommand(PopulateQueryMonitorGrid, null, PopulateQueryMonitorComplete, null).Execute(null);
                     }
@@ -1351,7 +1351,7 @@ namespace JaltaDor.ViewModels
                     { 
                         new AsyncRelayCommand(PopulateInitialQueryMonitorGrid, null, null, OnQueryPopulationComplete).Execute(null);
                         
-                        istimedout = true;
+                        isInitialGridLoaded = true;
                     }
                 }
             }
@@ -1433,12 +1433,12 @@ namespace JaltaDor.ViewModels
                     if (_firstfetch)
                     {
                         string hostname = Dns.GetHostName();
-                        var Iphost = Dns.GetHostByName(hostname);
-                        var Ipadress = Iphost.AddressList;
+                        var ipHost = Dns.GetHostByName(hostname);
+                        var ipAddresses = ipHost.AddressList;
                         // The last address from the DNS lookup stands for this machine. A process
                         // matches when its host starts with the machine name or that address. A
                         // localhost connection compares against "localhost" instead.
-                        var ip = Ipadress[Ipadress.Length - 1].ToString();
+                        var ip = ipAddresses[ipAddresses.Length - 1].ToString();
                         if (string.IsNullOrEmpty(ip))
                         {
                             ip = " ";
@@ -1459,11 +1459,11 @@ namespace JaltaDor.ViewModels
                         }
                     }
 
-                    if (this.SetQueryMonitorSelectedItem != null)
+                    if (this.previousQueryMonitorSelectedItem != null)
                     {
                         // The row kept before the refresh is found again by SID. If it is gone,
                         // the first row is selected.
-                        QueryMonitorSelectedIndex = QueryMonitorCollection.IndexOf(QueryMonitorCollection.Where(x => x.SID == SetQueryMonitorSelectedItem.SID).
+                        QueryMonitorSelectedIndex = QueryMonitorCollection.IndexOf(QueryMonitorCollection.Where(x => x.SID == previousQueryMonitorSelectedItem.SID).
                             FirstOrDefault());
                         if (QueryMonitorSelectedIndex == -1)
                         {
@@ -1658,9 +1658,7 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private bool LaunchCondition(object obj)
         {
-            var _present = false;
-            _present = ServerConnectionStatus != _connecting && !_isConnectInProgress;
-            return _present;
+            return ServerConnectionStatus != _connecting && !_isConnectInProgress;
         }
 
         public ICommand RefreshCommand
@@ -1679,10 +1677,10 @@ namespace JaltaDor.ViewModels
             {
                 return _toggelButtonPressedCommand ??
                        (_toggelButtonPressedCommand =
-                        new RelayCommand(FreezUI, x => ConnectContent == _disconnect));
+                        new RelayCommand(FreezeUI, x => ConnectContent == _disconnect));
             }
         }
-        private void FreezUI(object obj)
+        private void FreezeUI(object obj)
         {
             if (MakeFreeze)
             {
@@ -1739,7 +1737,7 @@ namespace JaltaDor.ViewModels
         private IDashboardModel _dashboardModel;
         private QueryMonitorModel _queryMonitorSelectedItem;
         private Stopwatch timeoutwatch;
-        private bool istimedout;
+        private bool isInitialGridLoaded;
         public Decimal _totalDuration;
         public Decimal _totalCPU_User;
         public Decimal _totalCPU_System; 
@@ -1939,7 +1937,7 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private void RefreshUI(object obj)
         {
-            this.SetQueryMonitorSelectedItem = QueryMonitorSelectedItem;
+            this.previousQueryMonitorSelectedItem = QueryMonitorSelectedItem;
             this.QueryMonitorSelectedIndex = 0;
             if (OnBeginProcess != null)
             {
@@ -1986,8 +1984,7 @@ namespace JaltaDor.ViewModels
         }
         private bool CheckRefreshCondition(object obj)
         {
-            bool present = true; 
-            return present;
+            return true;
         }
 
         private void StartUpdatingUI(object obj)
@@ -2113,7 +2110,7 @@ namespace JaltaDor.ViewModels
         {
             if (!IsKillProcessOn)
             {
-                this.SetQueryMonitorSelectedItem = QueryMonitorSelectedItem;
+                this.previousQueryMonitorSelectedItem = QueryMonitorSelectedItem;
                 this.QueryMonitorSelectedIndex = 0;
                 if (!MakeFreeze)
                 {
@@ -2181,7 +2178,7 @@ namespace JaltaDor.ViewModels
             }
             if (_connectToServerModel != null)
             {
-                _connectToServerModel.OnConnecting -= OnConneting;
+                _connectToServerModel.OnConnecting -= OnConnecting;
                 _connectToServerModel.OnConnectionComplete -= OnConnectionComplete;
             }
 
@@ -2191,7 +2188,7 @@ namespace JaltaDor.ViewModels
         {
             if (_connectToServerModel != null)
             {
-                _connectToServerModel.OnConnecting += OnConneting;
+                _connectToServerModel.OnConnecting += OnConnecting;
                 _connectToServerModel.OnConnectionComplete += OnConnectionComplete;
             }
 
@@ -2272,8 +2269,8 @@ namespace JaltaDor.ViewModels
         {
             IsSortEnable = false;
             MakeFreeze = false;
-            istimedout = false;
-            _timerDateTimeChangeTracker = _refreshDateTimeChangeTracker = _timerDateTimeChangeTracker = new DateTime();
+            isInitialGridLoaded = false;
+            _timerDateTimeChangeTracker = _refreshDateTimeChangeTracker = new DateTime();
             ConnectContent = _connect ;
             InstanceDetailText = "";
             TooltipContent = "Connect to MySQL database instance";
@@ -2301,7 +2298,7 @@ namespace JaltaDor.ViewModels
             }
         }
 
-        private void OnConneting()
+        private void OnConnecting()
         {
             ServerConnectionStatus = _connecting;    
             // CanExecute is called only for its value here. The return values are not used.
@@ -2352,15 +2349,15 @@ namespace JaltaDor.ViewModels
 
         /// <summary>
         /// Fires every second on a thread-pool thread while a query runs. Once timeoutwatch reaches
-        /// DashboardModel.timedout seconds it stops both clocks and stops the query through the
-        /// same path as the Stop button. Otherwise it refreshes the monitor grid and the explain
-        /// plan on each tick.
+        /// DashboardModel.CommandTimeout seconds it stops both clocks and stops the query through
+        /// the same path as the Stop button. Otherwise it refreshes the monitor grid and the
+        /// explain plan on each tick.
         /// </summary>
         void OnRunQueryExecution(object sender, ElapsedEventArgs e)
         {
             // Both clocks are stopped before StopQuery runs, so the pending tick cannot reach this
             // branch a second time while the stop request is still being sent.
-            if (timeoutwatch.Elapsed.TotalSeconds >= DashboardModel.timedout)
+            if (timeoutwatch.Elapsed.TotalSeconds >= DashboardModel.CommandTimeout)
             {
                 timeoutwatch.Stop();
                 refreshTimer.Stop();
@@ -2403,12 +2400,12 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private bool CVQueryMonitorlistFilter(object obj)
         {
-            var logtofilter = obj as QueryMonitorModel;
-            if (logtofilter != null)
+            var queryMonitor = obj as QueryMonitorModel;
+            if (queryMonitor != null)
             {
                 if (QueryMonitorSelectedItem != null && ReturntoQueryMonitorViewVisibility)
                 {
-                    if (logtofilter.SID == QueryMonitorSelectedItem.SID && logtofilter.QueryString.ToLower() == QueryMonitorSelectedItem.QueryString.ToLower())
+                    if (queryMonitor.SID == QueryMonitorSelectedItem.SID && queryMonitor.QueryString.ToLower() == QueryMonitorSelectedItem.QueryString.ToLower())
                     {
                         return true;
                     }
