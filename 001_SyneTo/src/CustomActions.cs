@@ -36,8 +36,7 @@ namespace SyneTo
                 // SpecialFolderOption.Create makes the local app data folder if absent, so Combine
                 // never gets an empty root.
                 string folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData, System.Environment.SpecialFolderOption.Create);
-                string parentDirectory = System.IO.Path.Combine(folder, "Melretro", "MySql Query Explorer");
-                return parentDirectory;
+                return System.IO.Path.Combine(folder, "Melretro", "MySql Query Explorer");
             }
         }
     }

@@ -185,7 +185,7 @@ namespace JaltaDor
         }
         private void userName_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            var str = string.Format("Not required, select Connect");
+            var str = "Not required, select Connect";
             // When the user name is blank or the placeholder text, any password entered is
             // cleared.
             if (((IConnectToServerViewModel)this.DataContext).UserName == str || string.IsNullOrEmpty(((IConnectToServerViewModel)this.DataContext).UserName))

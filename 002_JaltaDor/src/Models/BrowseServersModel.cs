@@ -16,7 +16,6 @@ namespace JaltaDor.Models
     /// </summary>
     public sealed class BrowseServersModel : IBrowseServersModel
     {
-        private const int offsetCount = 5;
         private Action<List<HostMachineInfo>> _populateServerNamesInProgress;
         private Action _populateServerNamesComplete;
         public BrowseServersModel(Action<List<HostMachineInfo>> populateServerNamesInProgress,Action populateServerNamesComplete)

@@ -55,7 +55,6 @@ namespace JaltaDor.Models
                 {
                     OnConnecting();
                 }
-                string connectionASString = string.Format(@"\\{0}\root\cimv2", hostName);
                 MySqlConnectionStringBuilder sqlConnectionStrBuilder = new MySqlConnectionStringBuilder();
                 sqlConnectionStrBuilder.Server = hostName;
                 sqlConnectionStrBuilder.UserID = userName;
@@ -102,7 +101,7 @@ namespace JaltaDor.Models
                     OnConnectionComplete(new HostInformation()
                     {
                         HostName = hostName,
-                        Status = isSuccessful == true ? ConnectionStatus.Connected : ConnectionStatus.Failed,
+                        Status = isSuccessful ? ConnectionStatus.Connected : ConnectionStatus.Failed,
                         UserID = userName,
                         Password = password,
                         Port = port
@@ -128,7 +127,7 @@ namespace JaltaDor.Models
                 // The local machine uses the relative namespace; remote hosts need the UNC form.
                 if (hostName.ToUpper().Equals("LOCALHOST"))
                 {
-                    connectionASString = string.Format(@"root\cimv2");
+                    connectionASString = @"root\cimv2";
                 }
                 else
                 {
@@ -162,7 +161,7 @@ namespace JaltaDor.Models
                     OnConnectionComplete(new HostInformation()
                     {
                         HostName = hostName,
-                        Status = isSuccessful == true ? ConnectionStatus.Connected : ConnectionStatus.Failed,
+                        Status = isSuccessful ? ConnectionStatus.Connected : ConnectionStatus.Failed,
                         UserID = string.Empty,
                         Password = string.Empty,
                         Port = 3306
