@@ -44,7 +44,7 @@ namespace JaltaDor.Helper
         /// </summary>
         public void WebBrowser_Navigated(WebBrowser webBrowser, object sender, NavigationEventArgs e)
         {   SetSilent(webBrowser, true);
-            if (webBrowser.Document != null &&  ((mshtml.HTMLDocument)webBrowser.Document) != null && (((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Navigation Canceled" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Page Not Found" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This page can’t be displayed" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This program cannot display the webpage"))
+            if (webBrowser.Document != null && (((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Navigation Canceled" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Page Not Found" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This page can’t be displayed" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This program cannot display the webpage"))
             {   LoadStaticHtmlPage(webBrowser);
             }
         }
@@ -57,7 +57,7 @@ namespace JaltaDor.Helper
             {   LoadStaticHtmlPage(webBrowser);
                 isstaticloaded = true;
             }
-            else if (webBrowser.Document != null && ((mshtml.HTMLDocument)webBrowser.Document) != null && (((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Navigation Canceled" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Page Not Found" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This page can’t be displayed" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This program cannot display the webpage"))
+            else if (webBrowser.Document != null && (((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Navigation Canceled" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "Page Not Found" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This page can’t be displayed" || ((mshtml.HTMLDocument)webBrowser.Document).nameProp.Trim() == "This program cannot display the webpage"))
             {
                 LoadStaticHtmlPage(webBrowser);
             }
@@ -97,7 +97,7 @@ namespace JaltaDor.Helper
             {   _dynamicServerPageKeysEnum=dynamicServerPageKeysEnum;
                 _url = Helper.Utility.ReadFromConfig(_dynamicServerPageKeysEnum.ToString());
                 //Load Dynamic URL
-                UseDispatcherIfNeccessary(webBrowser, () =>
+                UseDispatcherIfNecessary(webBrowser, () =>
                 {   webBrowser.Navigate(new Uri(_url));
                 });
             }
@@ -115,7 +115,7 @@ namespace JaltaDor.Helper
         /// WebBrowser may only be touched on its own UI thread; off-thread callers are marshalled
         /// synchronously.
         /// </summary>
-        private void UseDispatcherIfNeccessary(WebBrowser webBrowser, Action actionToBeExecuted)
+        private void UseDispatcherIfNecessary(WebBrowser webBrowser, Action actionToBeExecuted)
         {   if (webBrowser.Dispatcher.CheckAccess())
             {   actionToBeExecuted();
             }
@@ -131,7 +131,7 @@ namespace JaltaDor.Helper
             {   string path = GetURL();
                 if (File.Exists(path))
                 {   _url = path.Replace(@"\", "/");    
-                    UseDispatcherIfNeccessary(webBrowser, () =>
+                    UseDispatcherIfNecessary(webBrowser, () =>
                     {   webBrowser.Navigate(new Uri(_url));
                     });
                 }

@@ -95,7 +95,7 @@ namespace JaltaDor.ViewModels
                                                                             MelretroAppContainer.ResolveInstance(
                                                                                 typeof (IBrowseServers)) as
                                                                             IBrowseServers;
-                                                                        browseServersView.HideDailog();
+                                                                        browseServersView.HideDialog();
                                                                     },
                                                                    x => SelectedMachineName != null));
             }
@@ -114,7 +114,7 @@ namespace JaltaDor.ViewModels
                                                                                     MelretroAppContainer.ResolveInstance(
                                                                                         typeof (IBrowseServers)) as
                                                                                     IBrowseServers;
-                                                                                dialogCancelServer.HideDailog();
+                                                                                dialogCancelServer.HideDialog();
                                                                             }));
             }
         }

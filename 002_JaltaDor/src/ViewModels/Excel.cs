@@ -15,28 +15,26 @@ namespace JaltaDor.ViewModels
     /// </summary>
     class Excel
     {
-        Application APP; Workbook WB; Worksheet WS; Range Range;
-        ExecutionStatisticsModel model;
-        ObservableCollection<ExecutionStatisticsModel> _executionstatisticslist = new ObservableCollection<ExecutionStatisticsModel>();
-        public Excel(ObservableCollection<ExecutionStatisticsModel> ExecutionStatisticsList, String ServerConnectionStatus, String DatabaseSelectedItem)
+        Application APP; Workbook WB; Worksheet WS;
+        ObservableCollection<ExecutionStatisticsModel> _executionstatisticslist;
+        public Excel(ObservableCollection<ExecutionStatisticsModel> ExecutionStatisticsList, String InstanceDetailText, String DatabaseSelectedItem)
         {
             _executionstatisticslist = ExecutionStatisticsList;
 
             SaveFileDialog dialog = new SaveFileDialog();
            
-            string SrvrConnSts = ServerConnectionStatus;
-            SrvrConnSts = SrvrConnSts.Replace(".", string.Empty);
-            string DBSelectdItem = DatabaseSelectedItem;            
+            string fileNamePrefix = InstanceDetailText;
+            fileNamePrefix = fileNamePrefix.Replace(".", string.Empty);
             
             // A timestamp down to seconds keeps repeated exports from the same server and database
             // from reusing a name.
-            string SetFileName = "ExecuteStats-" + SrvrConnSts + "-" + DBSelectdItem + "-" + DateTime.Now.ToString("yyyyMMdd-HHmm-ss");
+            string fileName = "ExecuteStats-" + fileNamePrefix + "-" + DatabaseSelectedItem + "-" + DateTime.Now.ToString("yyyyMMdd-HHmm-ss");
 
             string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
-                                "Melretro\\MySQLQueryExplorer\\Export", SetFileName + ".xls");
+                                "Melretro\\MySQLQueryExplorer\\Export", fileName + ".xls");
 
             string folder = Path.GetDirectoryName(path);
-            dialog.FileName = SetFileName;
+            dialog.FileName = fileName;
             dialog.Title = "Save As Query Files";
             dialog.DefaultExt = "xls";
             dialog.Filter = @"Excel File|*.xls|All files (*.*)|*.*";

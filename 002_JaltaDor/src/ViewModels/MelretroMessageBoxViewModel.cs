@@ -57,10 +57,10 @@ namespace JaltaDor.ViewModels
         /// </summary>
         private void CloseWindow(object obj)
         {
-            IMelretroMessageBox iderMessageBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroMessageBox)) as IMelretroMessageBox;
-            if(iderMessageBox != null)
+            IMelretroMessageBox messageBox = MelretroAppContainer.ResolveInstance(typeof(IMelretroMessageBox)) as IMelretroMessageBox;
+            if(messageBox != null)
             {
-                iderMessageBox.HideWindow();
+                messageBox.HideWindow();
             }
         }
     }

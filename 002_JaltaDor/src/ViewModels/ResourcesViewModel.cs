@@ -12,7 +12,7 @@ namespace JaltaDor.ViewModels
     public class ResourcesViewModel
     {
         private IDashboardViewModel _dashboardViewModel;
-        private INotificationRoutine _notificationRountine;
+        private INotificationRoutine _notificationRoutine;
         private IResourcesView _resourcesView;
         public ResourcesViewModel()
         {
@@ -22,25 +22,25 @@ namespace JaltaDor.ViewModels
                 // Each sampling-frequency change starts a single check of the Resources page data.
                 _dashboardViewModel.OnSamplingFrequencyChanged += BeginNotificationUpdateProcess;
             }
-            _notificationRountine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
+            _notificationRoutine = MelretroAppContainer.ResolveInstance(typeof(INotificationRoutine)) as INotificationRoutine;
             _resourcesView = MelretroAppContainer.ResolveInstance(typeof(IResourcesView)) as IResourcesView;
         }
 
         private void BeginNotificationUpdateProcess()
         {
-            if (_notificationRountine != null)
+            if (_notificationRoutine != null)
             {
                 // Subscribed just before the check and removed in the handler, so each check
                 // triggers at most one reload.
-                _notificationRountine.OnUpdateReceived += _notificationRoutine_OnUpdateReceived;
-                _notificationRountine.CheckServerDataStatus(DynamicServerPageKeysEnum.ResourcesPage);
+                _notificationRoutine.OnUpdateReceived += _notificationRoutine_OnUpdateReceived;
+                _notificationRoutine.CheckServerDataStatus(DynamicServerPageKeysEnum.ResourcesPage);
             }
         }
 
         private void _notificationRoutine_OnUpdateReceived(bool showNotification, bool isFirstRun, MainTabs notifyTo)
         {
             // Removed first so one event leads to one handling, whichever tab it was for.
-            _notificationRountine.OnUpdateReceived -= _notificationRoutine_OnUpdateReceived;
+            _notificationRoutine.OnUpdateReceived -= _notificationRoutine_OnUpdateReceived;
             if (!isFirstRun)
             {
                 // Only later updates that name the Resources tab reload the page; the first run is

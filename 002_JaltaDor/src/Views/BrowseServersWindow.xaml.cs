@@ -27,7 +27,7 @@ namespace JaltaDor.Views
             this._iBrowseServersViewModel = MelretroAppContainer.ResolveInstance(typeof (IBrowseServersViewModel)) as IBrowseServersViewModel;
             this.DataContext = _iBrowseServersViewModel;
             Hide();
-            // Wait cursor stays on until ProcessCompleted or HideDailog sets it back to the arrow
+            // Wait cursor stays on until ProcessCompleted or HideDialog sets it back to the arrow
             // on the dispatcher.
             Mouse.OverrideCursor = Cursors.Wait;
             // The thread is created here but only started in ShowBrowseServers, so a Thread
@@ -86,7 +86,7 @@ namespace JaltaDor.Views
         /// <summary>
         /// Hides the window.
         /// </summary>
-        public void HideDailog()
+        public void HideDialog()
         {
             // Queued on the dispatcher so it can be called from the discovery thread or a key
             // handler alike.
@@ -141,20 +141,19 @@ namespace JaltaDor.Views
 
         private void SelectServerInstance_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            BrowseServersWindow browseServerWindow = this;
             // The view model is told whether Enter triggered the selection; the dialog closes only
             // if OKCommand allows it.
             if (e.Key == Key.Return)
             {
-                ((IBrowseServersViewModel)browseServerWindow.DataContext).IsEnterKeyPressed = true;
-                if (((IBrowseServersViewModel)browseServerWindow.DataContext).OKCommand.CanExecute(null))
+                ((IBrowseServersViewModel)this.DataContext).IsEnterKeyPressed = true;
+                if (((IBrowseServersViewModel)this.DataContext).OKCommand.CanExecute(null))
                 {
-                    browseServerWindow.HideDailog();
+                    this.HideDialog();
                 }
             }
             else
             {
-                ((IBrowseServersViewModel)browseServerWindow.DataContext).IsEnterKeyPressed = false;
+                ((IBrowseServersViewModel)this.DataContext).IsEnterKeyPressed = false;
             }
         }
     }

@@ -6,7 +6,7 @@ namespace JaltaDor.Interfaces.Views
     public interface IBrowseServers
     {
         string ShowBrowseServers();
-        void HideDailog();
+        void HideDialog();
         void ProcessCompleted();
     }
 }
